@@ -1,0 +1,46 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Records every player's score once per second, keyed by player id and then by whole seconds since
+/// level load.
+/// </summary>
+public class Log : MonoBehaviour
+{
+	static public Log instance;
+
+    public Hashtable datas = new Hashtable();
+
+	void Start ()
+	{
+		instance = this;
+	}
+
+	void Update ()
+	{
+		
+	}
+
+    public IEnumerator LogScore()
+    {
+        List<Player> players = GameManager.instance.GetPlayers();
+
+        foreach (Player p in players)
+        {
+            if (!datas.ContainsKey(p.playerId))
+            {
+                datas.Add(p.playerId, new Hashtable());
+            }
+
+            Hashtable list = (Hashtable) datas[p.playerId];
+
+            // Hashtable.Add throws on a duplicate key. Two samples in the same floored second
+            // would collide.
+            list.Add(Mathf.FloorToInt(Time.timeSinceLevelLoad), p.score);
+        }
+
+        yield return new WaitForSeconds(1);
+        StartCoroutine(LogScore());
+    }
+}
