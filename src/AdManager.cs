@@ -86,6 +86,23 @@ public class AdManager : MonoBehaviour
         FetchInterstitials();
     }
 
+    // The MoPub events are static, so a destroyed AdManager, such as the one of a scene that was
+    // loaded again, must stop handling them.
+    void OnDestroy()
+    {
+        MoPubManager.onRewardedVideoLoadedEvent -= onRewardedVideoLoadedEvent;
+        MoPubManager.onRewardedVideoShownEvent -= onRewardedVideoSucceed;
+        MoPubManager.onRewardedVideoExpiredEvent -= onRewardedVideoExpired;
+        MoPubManager.onRewardedVideoFailedToPlayEvent -= onRewardedVideoFailedToPlay;
+        MoPubManager.onRewardedVideoFailedEvent -= onRewardedVideoFailedEvent;
+        MoPubManager.onInterstitialLoadedEvent -= onInterstitialLoaded;
+        MoPubManager.onInterstitialFailedEvent -= onInterstitialFailed;
+        MoPubManager.onInterstitialExpiredEvent -= onInterstitialExpired;
+        MoPubManager.onInterstitialShownEvent -= onInterstitialShown;
+        MoPubManager.onInterstitialClickedEvent -= onInterstitialClicked;
+        MoPubManager.onInterstitialDismissedEvent -= onInterstitialDismissed;
+    }
+
     private void SetMediationSettings()
     {
         var chartboostId = new MoPubMediationSetting("Chartboost");

@@ -145,6 +145,7 @@ public class GameManager : MonoBehaviour
 
 		ShowMenu();
 		StartCoroutine(SpawnBotsRoutine());
+		StartCoroutine(UpdateScoreRoutine());
 
         // The player slot's starting position is stored as its resting place, used when the player
         // is ranked below the top five.
@@ -512,11 +513,13 @@ public class GameManager : MonoBehaviour
     public void RestartMap()
     {
         // A copy of the list is iterated because Die can remove the player from players.
+        // They die without the explosion, so they leave players at once and the new bots fit
+        // under the cap.
         foreach (Player p in players.ToArray())
         {
             if (p.isPlayer == false)
             {
-                p.Die(false, true);
+                p.Die(false, false);
             }
         }
 

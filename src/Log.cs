@@ -1,5 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -15,6 +17,7 @@ public class Log : MonoBehaviour
 	void Start ()
 	{
 		instance = this;
+		StartCoroutine(LogScore());
 	}
 
 	void Update ()
@@ -43,4 +46,22 @@ public class Log : MonoBehaviour
         yield return new WaitForSeconds(1);
         StartCoroutine(LogScore());
     }
+
+	/// <summary>
+	/// Writes the recorded scores, one "player id;second;score" line each, to scoreLog.csv in
+	/// Application.persistentDataPath.
+	/// </summary>
+	public void export()
+	{
+		List<string> lines = new List<string>();
+		foreach (int id in datas.Keys.Cast<int>().OrderBy(k => k))
+		{
+			Hashtable list = (Hashtable) datas[id];
+			foreach (int second in list.Keys.Cast<int>().OrderBy(k => k))
+			{
+				lines.Add(id + ";" + second + ";" + list[second]);
+			}
+		}
+		File.WriteAllLines(Application.persistentDataPath + "/scoreLog.csv", lines);
+	}
 }

@@ -959,17 +959,17 @@ public class Player : MonoBehaviour
         }
         else
         {
-            // Land is released before the explosion delay, so the tiles clear while the effect
-            // plays.
+            // A bot's land is released before the explosion delay, so the tiles clear while the
+            // effect plays. The player's land is counted, then released, by ProceedToDeath.
             foreach (Cell cell in ownedCells.ToArray())
             {
-                if (cell.owner == playerId)
+                if (cell.owner == playerId && !isPlayer)
                 {
                     cell.Release();
                 }
 
             }
-            ownedCells.Clear();
+            if (!isPlayer) ownedCells.Clear();
             yield return new WaitForSeconds(explosionDuration);
             ProceedToDeath(IARespawn);
         }
