@@ -50,6 +50,7 @@ public class TutoManager : MonoBehaviour
 
     void SetPageNumber()
     {
+        pageText.text = (currentPage + 1) + "/" + tutorialSprites.Count;
     }
 
     public void Next()

@@ -43,6 +43,7 @@ public class LaunchAndMenuTests
         Host.Execute("swipe -100 10");
         Engine.Run(0.5f);
         Assert.Equal(-900f, Game.Ui("Pages").transform.localPosition.x);
+        Assert.Equal("2/3", Game.Ui("PageText").GetComponent<UnityEngine.UI.Text>().text);
         Host.Execute("swipe 10 -100");
         Host.Execute("swipe 15 0");
         Engine.Run(0.5f);
