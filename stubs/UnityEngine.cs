@@ -412,7 +412,6 @@ namespace UnityEngine
         public static float step = 1f / 60f;
         public static string dataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "game");
         public static Dictionary<int, Action> scenes = new Dictionary<int, Action>();
-        public static Dictionary<string, int> sceneNames = new Dictionary<string, int>();
 
         internal static List<GameObject> objects = new List<GameObject>();
         internal static List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
@@ -539,14 +538,10 @@ namespace UnityEngine
             sceneToLoad = index;
         }
 
+        /// <summary>The host registers its scenes by index only, so no name is in the build.</summary>
         internal static void LoadScene(string name)
         {
-            if (!sceneNames.ContainsKey(name))
-            {
-                Debug.LogError("Scene '" + name + "' could not be loaded: it is not in the build.");
-                return;
-            }
-            sceneToLoad = sceneNames[name];
+            Debug.LogError("Scene '" + name + "' could not be loaded: it is not in the build.");
         }
 
         static void Load(int scene)
