@@ -14,7 +14,8 @@ public class AroundTests
     [Fact]
     public void TheExtraLifeOfferAndItsVideoGrantTheLifeAndSpawnThePlayer()
     {
-        Game.Launch("{\"hasSeenTuto\":true,\"nickname\":\"Showvideo\"}");
+        Game.Launch("{\"nickname\":\"Showvideo\"}");
+        Host.Execute("click TutoManager.Play");
         Engine.Run(1.5f);
         Host.Execute("click GameManager.StartGame");
         Assert.NotNull(Game.Ui("ExtraLifePopup"));
