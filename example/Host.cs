@@ -109,7 +109,7 @@ public static class Host
             ShowUi(canvas.transform, "", screen);
         }
         CellManager cells = CellManager.instance;
-        if (cells == null || cells.cellsList.Count == 0 || !cells)
+        if (cells == null || cells.cellsList.Count == 0)
         {
             return screen.ToString();
         }

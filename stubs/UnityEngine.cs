@@ -57,7 +57,7 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
         {
-            GameObject clone = Engine.Clone(original as GameObject, parent != null && parent.gameObject.prefab);
+            GameObject clone = Engine.Clone(original as GameObject);
             clone.name = original.name + "(Clone)";
             clone.transform.position = position;
             clone.transform.rotation = rotation;
@@ -448,7 +448,6 @@ namespace UnityEngine
             {
                 Kill(go);
             }
-            objects.Clear();
             behaviours.Clear();
             coroutines.Clear();
             destroying.Clear();
@@ -547,7 +546,6 @@ namespace UnityEngine
         static void Load(int scene)
         {
             Time.levelLoad = Time.now;
-            objects.RemoveAll(o => !o);
             scenes[scene]();
         }
 
@@ -659,6 +657,10 @@ namespace UnityEngine
 
         static void Kill(Object target)
         {
+            if (target.dead)
+            {
+                return;
+            }
             if (target is GameObject go)
             {
                 foreach (Transform child in go.transform.children.ToList())
@@ -687,15 +689,11 @@ namespace UnityEngine
         /// Clones a hierarchy as Unity does: new component instances, public fields copied, lists
         /// and arrays copied, and references into the original hierarchy pointed at the clone.
         /// </summary>
-        internal static GameObject Clone(GameObject original, bool asPrefab)
+        internal static GameObject Clone(GameObject original)
         {
             Dictionary<Object, Object> map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
             List<(Component from, Component to)> pairs = new List<(Component, Component)>();
             GameObject clone = CloneTree(original, map, pairs);
-            if (asPrefab)
-            {
-                MakePrefab(clone);
-            }
             foreach (var pair in pairs)
             {
                 for (Type type = pair.from.GetType(); type != typeof(Object); type = type.BaseType)

@@ -37,9 +37,7 @@ public class AroundTests
         Game.Play("Ann");
         Game.Bots(0);
         CellCoord start = Game.Start();
-        Player player = Game.Player;
-        Host.Execute("key DownArrow");
-        Game.RunUntil(() => player.died, 20f);
+        Player player = Game.RunDownToDeath();
         Engine.Run(2f);
         Assert.Equal(Vector3.one, Game.Ui("GameOver").transform.localScale);
         Assert.Equal(0f, Game.Ui("GameOver").transform.position.x);
@@ -61,9 +59,7 @@ public class AroundTests
         Game.Launch("{\"hasSeenTuto\":true,\"extralife\":true}");
         Game.Play("Ann");
         Game.Bots(0);
-        Player player = Game.Player;
-        Host.Execute("key DownArrow");
-        Game.RunUntil(() => player.died, 20f);
+        Player player = Game.RunDownToDeath();
         Engine.Run(2f);
         Host.Execute("click GameManager.ReturnToHome");
         Engine.Run(1.5f);
@@ -83,16 +79,12 @@ public class AroundTests
 
         Game.Play("Ann");
         Game.Bots(0);
-        Player player = Game.Player;
-        Host.Execute("key DownArrow");
-        Game.RunUntil(() => player.died, 20f);
+        Player player = Game.RunDownToDeath();
         Game.RunUntil(() => !player.died, 3f);
         Assert.False(GameManager.instance.extralife);
         Assert.Equal(-700f, Game.Ui("GameOver").transform.position.x);
 
-        Host.Execute("key DownArrow");
-        Game.RunUntil(() => Game.Player == null, 20f);
-        Engine.Run(1.5f);
+        Game.Die();
         Assert.NotNull(Game.Ui("RewardedVideoHomeButton"));
         Assert.NotNull(Game.Ui("RewardedVideoHomeHalo"));
     }

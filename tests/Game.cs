@@ -99,10 +99,19 @@ public static class Game
         return centre;
     }
 
+    /// <summary>Steers the player down until it dies, and returns it.</summary>
+    public static Player RunDownToDeath()
+    {
+        Player player = Player;
+        Host.Execute("key DownArrow");
+        RunUntil(() => player.died, 20f);
+        return player;
+    }
+
     /// <summary>Runs until the player has died and the game has ended.</summary>
     public static void Die()
     {
-        Host.Execute("key DownArrow");
+        RunDownToDeath();
         RunUntil(() => Player == null, 20f);
         Engine.Run(1.5f);
     }
