@@ -26,12 +26,17 @@ public class Cell
 
     public void Capture(int playerId, Color color)
     {
-        this.playerId = playerId;
+        // A trail of another player that stands on the cell keeps its mark, as in Release.
+        if (this.playerId == 0 || this.playerId == owner)
+        {
+            this.playerId = playerId;
+        }
         owner = playerId;
         captured = true;
         justCaptured = true;
         this.color = color;
         prefabInstance.GetComponent<SpriteRenderer>().color = color;
+        PullCell();
         UpdateTile();
     }
 
@@ -50,6 +55,7 @@ public class Cell
         Tile tile = prefabInstance.GetComponent<Tile>();
         tile.shadow.SetActive(false);
         tile.texture.SetActive(false);
+        PullCell();
         UpdateTile();
     }
 

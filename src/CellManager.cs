@@ -210,7 +210,7 @@ public class CellManager : MonoBehaviour
         Player former = cell.captured ? GameManager.instance.GetPlayerById(cell.owner) : null;
         if (former != null)
         {
-            former.ownedCells.Remove(cell);
+            former.ownedCells.RemoveAll(c => c == cell);
             if (!affected.Contains(former)) affected.Add(former);
         }
         Player player = GameManager.instance.GetPlayerById(playerId);

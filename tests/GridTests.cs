@@ -84,9 +84,11 @@ public class GridTests
         Player a = GameManager.instance.GetPlayers()[0];
         Player b = GameManager.instance.GetPlayers()[1];
         Land(a, (10, 10), (10, 11), (10, 12), (10, 13), (10, 14));
-        Land(b, (12, 12), (20, 20));
+        Land(b, (12, 12), (12, 12), (20, 20));
         var u = new[] { (11, 14), (12, 14), (13, 14), (13, 13), (13, 12), (13, 11), (13, 10), (12, 10), (11, 10) };
         Trail(a, u);
+        Trail(b, (11, 12));
+        At(12, 12).PushCell();
 
         // The first trail cell's free side is searched first; -1 (no free side) still finds it.
         Assert.True(grid.ScanForExitFromCell(At(11, 14), a.playerId, a.color, -1));
@@ -105,6 +107,9 @@ public class GridTests
         Assert.Equal(1, b.score);
         Assert.False(At(14, 12).captured);
         Assert.Equal(a.color, At(12, 12).prefabInstance.GetComponent<SpriteRenderer>().color);
+        Assert.Equal(12f, At(12, 12).prefabInstance.transform.position.y);
+        Assert.Equal(b.playerId, At(11, 12).playerId);
+        Assert.Equal(a.playerId, At(12, 12).playerId);
     }
 
     [Fact]
