@@ -29,7 +29,7 @@ public static class Host
                     Console.WriteLine("wait takes a number of seconds");
                 break;
             case "key":
-                if (words.Length == 2 && Enum.TryParse(words[1], out KeyCode key))
+                if (words.Length == 2 && Enum.TryParse(words[1], out KeyCode key) && Enum.IsDefined(key))
                     Engine.Press(key);
                 else
                     Console.WriteLine("key takes one of: " + string.Join(", ", Enum.GetNames(typeof(KeyCode))));

@@ -21,31 +21,6 @@ namespace UnityEngine
         {
             return new Vector2(v.x, v.y);
         }
-
-        public static implicit operator Vector3(Vector2 v)
-        {
-            return new Vector3(v.x, v.y, 0f);
-        }
-
-        public static bool operator ==(Vector2 a, Vector2 b)
-        {
-            return (Vector3) a == (Vector3) b;
-        }
-
-        public static bool operator !=(Vector2 a, Vector2 b)
-        {
-            return !(a == b);
-        }
-
-        public override bool Equals(object other)
-        {
-            return other is Vector2 v && this == v;
-        }
-
-        public override int GetHashCode()
-        {
-            return (x, y).GetHashCode();
-        }
     }
 
     public struct Vector3
@@ -90,16 +65,6 @@ namespace UnityEngine
             return !(a == b);
         }
 
-        public override bool Equals(object other)
-        {
-            return other is Vector3 v && this == v;
-        }
-
-        public override int GetHashCode()
-        {
-            return (x, y, z).GetHashCode();
-        }
-
         public static float Distance(Vector3 a, Vector3 b)
         {
             Vector3 d = a - b;
@@ -115,22 +80,15 @@ namespace UnityEngine
             }
             return current + (target - current) * (maxDistanceDelta / distance);
         }
-
-        public override string ToString()
-        {
-            return string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2}, {2:F2})", x, y, z);
-        }
     }
 
     public struct Quaternion
     {
-        public Vector3 eulerAngles;
-
         public static Quaternion identity = new Quaternion();
 
         public static Quaternion Euler(float x, float y, float z)
         {
-            return new Quaternion { eulerAngles = new Vector3(x, y, z) };
+            return new Quaternion();
         }
     }
 
@@ -151,16 +109,6 @@ namespace UnityEngine
             this.a = a;
         }
 
-        public static bool operator ==(Color x, Color y)
-        {
-            return x.Equals(y);
-        }
-
-        public static bool operator !=(Color x, Color y)
-        {
-            return !x.Equals(y);
-        }
-
         public override bool Equals(object other)
         {
             return other is Color c && c.r == r && c.g == g && c.b == b && c.a == a;
@@ -169,11 +117,6 @@ namespace UnityEngine
         public override int GetHashCode()
         {
             return (r, g, b, a).GetHashCode();
-        }
-
-        public override string ToString()
-        {
-            return string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
         }
     }
 
@@ -202,7 +145,6 @@ namespace UnityEngine
         public const float Infinity = float.PositiveInfinity;
 
         public static int Max(int a, int b) { return Math.Max(a, b); }
-        public static float Max(float a, float b) { return Math.Max(a, b); }
         public static int Min(int a, int b) { return Math.Min(a, b); }
         public static float Min(float a, float b) { return Math.Min(a, b); }
         public static float Abs(float f) { return Math.Abs(f); }

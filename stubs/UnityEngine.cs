@@ -40,16 +40,6 @@ namespace UnityEngine
             return !(a == b);
         }
 
-        public override bool Equals(object other)
-        {
-            return ReferenceEquals(this, other);
-        }
-
-        public override int GetHashCode()
-        {
-            return base.GetHashCode();
-        }
-
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
             return Instantiate(original, position, rotation, null);
@@ -187,11 +177,6 @@ namespace UnityEngine
         public T GetComponent<T>()
         {
             return gameObject.GetComponent<T>();
-        }
-
-        public T[] GetComponentsInChildren<T>()
-        {
-            return gameObject.GetComponentsInChildren<T>();
         }
     }
 
@@ -410,7 +395,7 @@ namespace UnityEngine
     public static class Engine
     {
         public static float step = 1f / 60f;
-        public static string dataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "game");
+        public static string dataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "game");
         public static Dictionary<int, Action> scenes = new Dictionary<int, Action>();
 
         internal static List<GameObject> objects = new List<GameObject>();
