@@ -189,9 +189,8 @@ public class GameManager : MonoBehaviour
 			scoreSlotPlayer.GetComponent<ScoreSlot> ().SetPosition (index - 1);
 			scoreSlotPlayer.GetComponent<ScoreSlot> ().SetPoints (player.score, player.name);
 			float numCell = player.ownedCells.Count;
-			// If every player scanned so far has a score of 0, this divides by zero, and the float
-			// result is Infinity or NaN.
-			float calcul = numCell / maxPlayerScore;
+			// If every player scanned so far has a score of 0, the bar is empty.
+			float calcul = maxPlayerScore > 0 ? numCell / maxPlayerScore : 0f;
 			scoreSlotPlayer.GetComponent<ScoreSlot>().SetWidth(calcul);
 
 			// enable all the running slots
@@ -231,9 +230,9 @@ public class GameManager : MonoBehaviour
 			highScore.GetComponent<ScoreSlot>().SetHighScorePoints(bestScore);
 			scoreOverHighScore.GetComponent<ScoreSlot>().SetHighScorePoints(player.score);
 
-			// playerHighscore is read before bestScore is updated. A bestScore of 0 gives a width
-			// of Infinity or NaN.
-			scoreOverHighScore.GetComponent<ScoreSlot>().setHighscoreWidth(playerHighscore / highscore);
+			// playerHighscore is read before bestScore is updated. With no best score yet, any score
+			// stands at the best and the width is full.
+			scoreOverHighScore.GetComponent<ScoreSlot>().setHighscoreWidth(highscore > 0 ? playerHighscore / highscore : 1f);
 		}
 	}
 
@@ -453,8 +452,8 @@ public class GameManager : MonoBehaviour
                     slot.GetComponent<ScoreSlot> ().SetPoints (p.score, p.name);
 					float numCell = p.ownedCells.Count;
 					// The bar width is owned cells divided by the leader's score. A leader with a
-					// score of 0 gives Infinity or NaN.
-					float calcul = numCell / maxPlayerScore;
+					// score of 0 leaves the bars empty.
+					float calcul = maxPlayerScore > 0 ? numCell / maxPlayerScore : 0f;
                     slot.GetComponent<ScoreSlot> ().SetWidth (calcul);
                 }
 

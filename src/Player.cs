@@ -271,7 +271,7 @@ public class Player : MonoBehaviour
                         && playerScript.exclusionZoneTopLeft.y == 0)
                         {
                             // The exclusion zone is not defined yet
-                            break;
+                            continue;
                         }
                         // Expand the exlusion zone to have some space
                         int extraZone = 10;
@@ -407,24 +407,24 @@ public class Player : MonoBehaviour
 
         
 
-        if (Input.GetKeyDown(KeyCode.RightArrow))
+        if (isPlayer && Input.GetKeyDown(KeyCode.RightArrow))
         {
             currentDirection = Common.DIRECTION_RIGHT;
         }
-        if (Input.GetKeyDown(KeyCode.LeftArrow))
+        if (isPlayer && Input.GetKeyDown(KeyCode.LeftArrow))
         {
             currentDirection = Common.DIRECTION_LEFT;
         }
-        if (Input.GetKeyDown(KeyCode.DownArrow))
+        if (isPlayer && Input.GetKeyDown(KeyCode.DownArrow))
         {
             currentDirection = Common.DIRECTION_DOWN;
         }
-        if (Input.GetKeyDown(KeyCode.UpArrow))
+        if (isPlayer && Input.GetKeyDown(KeyCode.UpArrow))
         {
             currentDirection = Common.DIRECTION_TOP;
         }
         // Space toggles between stopped and moving up.
-        if (Input.GetKeyDown(KeyCode.Space))
+        if (isPlayer && Input.GetKeyDown(KeyCode.Space))
         {
             if (currentDirection == Common.DIRECTION_STOP)
             {
@@ -757,9 +757,8 @@ public class Player : MonoBehaviour
             }
             GameManager.instance.UpdateScore();
         }
-        // The trail is always cleared, even if it is burning. cleanTail resets isAlreadyBurning,
-        // so a burn still in flight then finds its table empty.
-        cleanTail();
+        // A burning trail is left to its burn, which ends in Die.
+        if (!isAlreadyBurning) cleanTail();
     }
     void AdaptCamera(){
         float increaseFactor = 0.01f;

@@ -141,6 +141,7 @@ public class UIManager : MonoBehaviour
 
         Vector3 textPos = new Vector3(bestScoreTextMargin + widthVal, highScoreText.transform.localPosition.y, highScoreText.transform.localPosition.z);
         Vector2 barSize = new Vector2(widthVal, highScoreBar.sizeDelta.y);
+        highScoreText.transform.localPosition = textPos;
 
         DOTween.To(() => highScoreBar.sizeDelta, sizeDelta => highScoreBar.sizeDelta = sizeDelta, barSize, 1f);
     }
