@@ -85,10 +85,10 @@ public class IA : MonoBehaviour
 		if (destination != null)
 		{
 			Cell next2 = ChooseDirection(destination);
-			CheckForScuicide(next2);
+			CheckForSuicide(next2);
 			CheckForFriends(next2);
 		}
-		else if (player.currentDirection == -1)
+		else if (player.currentDirection == Common.DIRECTION_STOP)
 		{
 			// With no target at all, a bot that has no direction yet picks one at random.
 			// Otherwise it keeps its heading.
@@ -191,15 +191,15 @@ public class IA : MonoBehaviour
 		// middle
 		int distanceFromMiddle = UnityEngine.Random.Range(3, 11);
 
-		int dist = DirToPlayer();
+		int playerDir = DirToPlayer();
 		List<int> dirList = new List<int>();
 		int[] dirs = {Cell.TO_TOP, Cell.TO_RIGHT, Cell.TO_DOWN, Cell.TO_LEFT};
-		Cell nextCell = CellManager.instance.GetNextCell(dist, botObjectiveStartCell.id);
+		Cell nextCell = CellManager.instance.GetNextCell(playerDir, botObjectiveStartCell.id);
 		// The player's direction is only taken when the next cell is not the bot's own. With no
-		// player, dist is -1 and GetNextCell receives -1.
+		// player, playerDir is -1 and GetNextCell receives -1.
 		if (nextCell != null && nextCell.owner != playerId)
 		{
-			dirList.Add(dist);
+			dirList.Add(playerDir);
 		}
 
 		int rdmDir = 0;
@@ -365,35 +365,32 @@ public class IA : MonoBehaviour
 	}
 
 
-	// try to hunt something in aggrsoItY range
+	// try to hunt something in aggressivity range
 	Cell Hunt()
 	{
 		// Picks the nearest trail cell of the main player within aggressivity cells (grid
 		// Euclidean distance). It also replaces the current waypoint with that cell, so the chase
 		// continues on the next steps.
 		Cell hunted = null;
-		bool isOver = false;
 		float minDist = Mathf.Infinity;
 		int aggressivity = player.aggressivity;
-		int playerIdToAttack = -1;
 
 		// hunt player
         if (CellManager.instance.mainPlayer != null)
 		{
-			Player playerGo   = CellManager.instance.mainPlayer.GetComponent<Player>();
-            playerIdToAttack = playerGo.playerId;
+			Player mainPlayer = CellManager.instance.mainPlayer.GetComponent<Player>();
 
-			foreach (GameObject tailGo in playerGo.tailGoList)
+			foreach (GameObject tailGo in mainPlayer.tailGoList)
 			{
-				Trail trailGo = tailGo.GetComponent<Trail>();
-				CellCoord huntedCell = CellManager.instance.ConvertIDToCellCoord(trailGo.currentCellId);
+				Trail trail = tailGo.GetComponent<Trail>();
+				CellCoord huntedCell = CellManager.instance.ConvertIDToCellCoord(trail.currentCellId);
 				CellCoord currentCell = CellManager.instance.ConvertIDToCellCoord(player.currentCellId);
 
 				float dist = Mathf.Sqrt(Mathf.Pow(huntedCell.x - currentCell.x, 2) + Mathf.Pow(huntedCell.y - currentCell.y, 2));
 				if (dist <= aggressivity && dist < minDist)
 				{
 					minDist = dist;
-					hunted = CellManager.instance.GetCell(trailGo.currentCellId);
+					hunted = CellManager.instance.GetCell(trail.currentCellId);
 
 					if (botObjectiveStartCell != null)
 					{
@@ -407,8 +404,6 @@ public class IA : MonoBehaviour
 					{
 						botObjectiveEndCell = hunted;
 					}
-
-					isOver = true;
 				}
 			}
 		}
@@ -515,19 +510,19 @@ public class IA : MonoBehaviour
 	}
 
 
-	// scuicide prevention
-	private void CheckForScuicide(Cell next)
+	// suicide prevention
+	private void CheckForSuicide(Cell next)
 	{
-		List <int> trailISavoid = new List<int>();
+		List <int> trailToAvoid = new List<int>();
 		for (int i = 0; i < player.tailGoList.Count ; i++)
 		{
 			if (player.tailGoList[i] != null)
 			{
-				trailISavoid.Add(player.tailGoList[i].GetComponent<Trail>().currentCellId);
+				trailToAvoid.Add(player.tailGoList[i].GetComponent<Trail>().currentCellId);
 			}
 		}
 
-		if (next != null && trailISavoid.Contains(next.id))
+		if (next != null && trailToAvoid.Contains(next.id))
 		{
 			int index = 0;
 			do
@@ -538,7 +533,7 @@ public class IA : MonoBehaviour
 				next = CellManager.GetInstance().GetNextCell(player.currentDirection, currentCellId);
 				index++;
 			}
-			while (next != null && trailISavoid.Contains(next.id) && index < 10);
+			while (next != null && trailToAvoid.Contains(next.id) && index < 10);
 
 			// delete objectives ot make a new choice
 			botObjectiveStartCell  = null;
