@@ -10,7 +10,7 @@ public class Player : MonoBehaviour
     public bool isPlayer = true;
     public float speed = 0.1f;
     public int headId = 1;
-    public int currentDirection = 1;
+    public int currentDirection = Common.DIRECTION_RIGHT;
 
     public int currentCellId = 190;
     public int playerId = 1;
@@ -112,7 +112,7 @@ public class Player : MonoBehaviour
         GetComponent<SpriteRenderer>().enabled = false;
         pseudo.SetActive(false);
         died = false;
-        currentDirection = 0;
+        currentDirection = Common.DIRECTION_TOP;
 
         Cell cell = CellManager.GetInstance().GetCell(startCurrentCellId);
         nextCell = cell;
@@ -140,13 +140,13 @@ public class Player : MonoBehaviour
     public void playBornAnimation()
     {
         GetComponent<SpriteRenderer>().enabled = false;
-        // -1 is below DIRECTION_TOP, so Update leaves the player frozen until the coroutine sets
-        // it to 0.
-        currentDirection = -1;//disable player (joystick control it)
+        // DIRECTION_STOP is below DIRECTION_TOP, so Update leaves the player frozen until the
+        // coroutine sets it to DIRECTION_TOP.
+        currentDirection = Common.DIRECTION_STOP;//disable player (joystick control it)
         if (avatar != string.Empty){
-            bornAnimation = (GameObject)Instantiate(AvatarController.instance.GetBornAnimation(avatar), Vector3.zero, Quaternion.identity);
+            bornAnimation = Instantiate(AvatarController.instance.GetBornAnimation(avatar), Vector3.zero, Quaternion.identity);
         } else {
-            bornAnimation = (GameObject)Instantiate(bornAnimationPrefab, Vector3.zero, Quaternion.identity);
+            bornAnimation = Instantiate(bornAnimationPrefab, Vector3.zero, Quaternion.identity);
             bornAnimation.GetComponentsInChildren<SpriteRenderer>()[0].sprite = ColorManager.instance.GetPlayerSpriteByColor(color);
         }
         bornAnimation.transform.SetParent(this.transform);
@@ -159,7 +159,7 @@ public class Player : MonoBehaviour
         yield return new WaitForSeconds(0.5f);
         GetComponent<SpriteRenderer>().enabled = true;
         Destroy(bornAnimation);
-        currentDirection = 0;
+        currentDirection = Common.DIRECTION_TOP;
     }
 
 
@@ -240,18 +240,18 @@ public class Player : MonoBehaviour
             // Bots on a new game tolerate occupied cells, so they can overlap existing land.
             // Otherwise the base area and a 2-cell ring around each cell must be free. A null cell
             // that is tolerated here would fail on .id below.
-            foreach (Cell cells2test in testCell) {
-                if (cells2test == null || cells2test.owner != 0) {
+            foreach (Cell cell2test in testCell) {
+                if (cell2test == null || cell2test.owner != 0) {
                     if (!needNewPlacement || isPlayer) {
                         baseCreated = false;
                         break;
                     }
                 }
 
-                List<int> cells2testCellsList = CellManager.GetInstance().GetCellsInArea(cells2test.id, capacitySiege);
+                List<int> ringIds = CellManager.GetInstance().GetCellsInArea(cell2test.id, capacitySiege);
 
-                foreach (int cell2testCell2testsList in cells2testCellsList) {
-                    Cell cell2Check = CellManager.instance.GetCell(cell2testCell2testsList);
+                foreach (int ringId in ringIds) {
+                    Cell cell2Check = CellManager.instance.GetCell(ringId);
                     if (cell2Check == null || cell2Check.owner != 0) {
                         if (!needNewPlacement || isPlayer)
                         {
@@ -275,7 +275,7 @@ public class Player : MonoBehaviour
                         }
                         // Expand the exlusion zone to have some space
                         int extraZone = 10;
-                        CellCoord singleCell = CellManager.instance.ConvertIDToCellCoord(cell2testCell2testsList);
+                        CellCoord singleCell = CellManager.instance.ConvertIDToCellCoord(ringId);
                         // CellCoord is assigned and then modified in place. If it is a class, this
                         // widens the player's stored box by 10 on every check. Padding is 10 cells
                         // on each side, so a box from x 20 to 30 tests against x 10 to 40.
@@ -295,9 +295,9 @@ public class Player : MonoBehaviour
                         }
                     }
                     
-                } //foreach (int cell2testCell2testsList in cells2testCellsList)
+                } //foreach (int ringId in ringIds)
 
-            } //foreach (Cell cells2test in testCell)
+            } //foreach (Cell cell2test in testCell)
             // Fewer than 9 cells means the area was clipped, so it is not a full base.
             if (testCell.Count < 9) {
                 baseCreated = false;
@@ -436,7 +436,7 @@ public class Player : MonoBehaviour
             }
         }
 
-        // Values below DIRECTION_TOP, meaning stopped or -1 during the birth animation, freeze
+        // Values below DIRECTION_TOP, meaning stopped, also during the birth animation, freeze
         // movement. Bots still get to choose a direction so that they can leave the stop state.
         if (currentDirection < Common.DIRECTION_TOP)
         {
@@ -938,7 +938,7 @@ public class Player : MonoBehaviour
     IEnumerator FireExplosionAndProceedToDeath(bool IARespawn = true, int respawnMode = 0)
     {
         GameObject explosionPrefab = ColorManager.instance.GetPlayerExplosionByColor(color);
-        GameObject explosion = Instantiate(explosionPrefab, transform.position, Quaternion.identity, transform) as GameObject;
+        GameObject explosion = Instantiate(explosionPrefab, transform.position, Quaternion.identity, transform);
         Destroy(explosion, explosionDuration);
         GetComponent<SpriteRenderer>().enabled = false;
 
@@ -977,7 +977,7 @@ public class Player : MonoBehaviour
 
 
     void ShowExtraLife() {
-        GameObject extraLifeAnimInstance = Instantiate(ExtraLifeAnim, Vector3.zero, Quaternion.identity, Camera.main.transform) as GameObject;
+        GameObject extraLifeAnimInstance = Instantiate(ExtraLifeAnim, Vector3.zero, Quaternion.identity, Camera.main.transform);
         extraLifeAnimInstance.transform.localPosition = new Vector3(0,0,1);
         extraLifeAnimInstance.GetComponent<Animator>().SetTrigger("Play");
         Destroy(extraLifeAnimInstance, extraLifeAnimDuration);
