@@ -61,13 +61,13 @@ public class AdManager : MonoBehaviour
         allInterstitialAdUnits = new string[0];
         // Union removes duplicate ids, so a unit listed under more than one key is requested only
         // once.
-        foreach (var v in _rewardedVideoDict.Values)
+        foreach (var adUnits in _rewardedVideoDict.Values)
         {
-            allRewardedVideoAdUnits = allRewardedVideoAdUnits.Union(v).ToArray();
+            allRewardedVideoAdUnits = allRewardedVideoAdUnits.Union(adUnits).ToArray();
         }
-        foreach (var keyPair in _interstitialDict.Values)
+        foreach (var adUnits in _interstitialDict.Values)
         {
-            allInterstitialAdUnits = allInterstitialAdUnits.Union(keyPair).ToArray();
+            allInterstitialAdUnits = allInterstitialAdUnits.Union(adUnits).ToArray();
         }
         
         // Plugins are loaded and mediation settings are filled in before any request, because
@@ -105,18 +105,18 @@ public class AdManager : MonoBehaviour
 
     private void SetMediationSettings()
     {
-        var chartboostId = new MoPubMediationSetting("Chartboost");
-        chartboostId.Add("customId", "the-user-id");
+        var chartboostSettings = new MoPubMediationSetting("Chartboost");
+        chartboostSettings.Add("customId", "the-user-id");
 
-        var vungleId = new MoPubMediationSetting("Vungle");
-        vungleId.Add("userId", "the-user-id");
-        vungleId.Add("cancelDialogBody", "Cancel Body");
-        vungleId.Add("cancelDialogCloseButton", "Shut it Down");
-        vungleId.Add("cancelDialogKeepWatchingButton", "Watch On");
-        vungleId.Add("cancelDialogTitle", "Cancel Title");
+        var vungleSettings = new MoPubMediationSetting("Vungle");
+        vungleSettings.Add("userId", "the-user-id");
+        vungleSettings.Add("cancelDialogBody", "Cancel Body");
+        vungleSettings.Add("cancelDialogCloseButton", "Shut it Down");
+        vungleSettings.Add("cancelDialogKeepWatchingButton", "Watch On");
+        vungleSettings.Add("cancelDialogTitle", "Cancel Title");
 
-        mediationSettings.Add(chartboostId);
-        mediationSettings.Add(vungleId);
+        mediationSettings.Add(chartboostSettings);
+        mediationSettings.Add(vungleSettings);
     }
 
     public bool HasRewardedVideoReady()

@@ -243,10 +243,8 @@ public class GameManager : MonoBehaviour
 	/// </summary>
 	public static float ScoreIntToPercent(int score)
 	{
-		float calcul1 = (float) score / 1;
-		float calcul2 = Mathf.Floor( calcul1 / (CellManager.instance.hCells * CellManager.instance.vCells) * 10000);
-		float result = calcul2 / 100;
-		return result;
+		float calcul = Mathf.Floor((float) score / (CellManager.instance.hCells * CellManager.instance.vCells) * 10000);
+		return calcul / 100;
 	}
 
     public int GetControl()
@@ -289,7 +287,7 @@ public class GameManager : MonoBehaviour
     /// </summary>
     public void StartGame()
     {
-        if (rewardedVideoMode == 1)
+        if (rewardedVideoMode == Common.RewardedVideoMode.RETRY)
         {
             SpawnPlayer();
         }
@@ -363,14 +361,14 @@ public class GameManager : MonoBehaviour
 
 		// The player is spawned off-grid at (1000, 1000). Its z of -2 draws it in front of bots,
 		// which use -1.
-		GameObject playerGo = (GameObject) Instantiate (botPrefab, new Vector3(1000, 1000, -2), Quaternion.identity);
+		GameObject playerGo = Instantiate (botPrefab, new Vector3(1000, 1000, -2), Quaternion.identity);
 		CellManager.instance.mainPlayer = playerGo;
 
 		playerGo.GetComponent<Player> ().isPlayer = true;
 		// The grid cell count times 3 pushes the name label above every cell's sorting order.
 		playerGo.GetComponent<Player> ().pseudo.GetComponent<MeshRenderer>().sortingOrder = (CellManager.instance.hCells * CellManager.instance.vCells) * 3;
 
-		(playerGo as GameObject).name = savedNickname;
+		playerGo.name = savedNickname;
 		playerGo.GetComponent<Player> ().name = savedNickname;
 		playerGo.GetComponent<Player>().currentEmote = currentEmote;
 
@@ -492,14 +490,12 @@ public class GameManager : MonoBehaviour
 
         for (int i = 0; i < nb; i++)
         {
-            GameObject bot = (GameObject) Instantiate(botPrefab, new Vector3(1000, 1000, -1), Quaternion.identity);
+            GameObject bot = Instantiate(botPrefab, new Vector3(1000, 1000, -1), Quaternion.identity);
             bot.GetComponent<Player>().isPlayer = false;
             bot.GetComponent<Player>().pseudo.GetComponent<MeshRenderer>().sortingOrder = (CellManager.instance.hCells * CellManager.instance.vCells) * 3;
             bot.transform.parent = GameObject.Find("BotContainer").transform;
 
-			int emote = 0;
-
-            bot.GetComponent<Player>().currentEmote = emote;
+            bot.GetComponent<Player>().currentEmote = 0;
         }
     }
 

@@ -86,7 +86,7 @@ public class UIManager : MonoBehaviour
 
         // The home rewarded-video button shows only when ads exist, mode is 1, a video is ready,
         // at least seven games were played and no extra life is held.
-        if (AdManager.instance != null && GameManager.instance.rewardedVideoMode == 1 && AdManager.instance.HasRewardedVideoReady()
+        if (AdManager.instance != null && GameManager.instance.rewardedVideoMode == Common.RewardedVideoMode.RETRY && AdManager.instance.HasRewardedVideoReady()
             && GameManager.instance.nbParties >= 7 && !GameManager.instance.extralife)
         {
             AnalyticsManager.LogCustomEvent("ShowExtraLifePopup 2", 1f);
@@ -101,7 +101,7 @@ public class UIManager : MonoBehaviour
         }
 
 
-        if (GameManager.instance.rewardedVideoMode == 1 && GameManager.instance.extralife)
+        if (GameManager.instance.rewardedVideoMode == Common.RewardedVideoMode.RETRY && GameManager.instance.extralife)
         {
             heartMenu.SetActive(true);
         }
@@ -176,7 +176,7 @@ public class UIManager : MonoBehaviour
         controlMenu.SetActive(true);
 
         // 0 is swipe, 1 right pad, 2 left pad; exactly one sprite is set to on.
-        if (currentControl == 0)
+        if (currentControl == Common.PlayerInputType.GESTURE)
         {
             swipe.sprite = swipeOn;
         }
