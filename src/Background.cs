@@ -7,15 +7,15 @@ public class Background : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        Color pink;
-        ColorUtility.TryParseHtmlString("#ABF8E3",out pink);
+        Color mint;
+        ColorUtility.TryParseHtmlString("#ABF8E3",out mint);
 
-        Color green;
-        ColorUtility.TryParseHtmlString("#FFFBDB", out green);
+        Color cream;
+        ColorUtility.TryParseHtmlString("#FFFBDB", out cream);
 
         // The four colours go to the mesh's vertices in order, so the mesh must have exactly four
-        // vertices. The variable names do not match the hex colours they hold.
-        Color[] c = { green, pink, green, pink };
+        // vertices.
+        Color[] c = { cream, mint, cream, mint };
 
         // Reading .mesh creates a copy of the mesh for this object, so the shared mesh is left
         // unchanged.

@@ -36,11 +36,11 @@ public class Log : MonoBehaviour
                 datas.Add(p.playerId, new Hashtable());
             }
 
-            Hashtable list = (Hashtable) datas[p.playerId];
+            Hashtable scores = (Hashtable) datas[p.playerId];
 
             // Hashtable.Add throws on a duplicate key. Two samples in the same floored second
             // would collide.
-            list.Add(Mathf.FloorToInt(Time.timeSinceLevelLoad), p.score);
+            scores.Add(Mathf.FloorToInt(Time.timeSinceLevelLoad), p.score);
         }
 
         yield return new WaitForSeconds(1);
@@ -56,10 +56,10 @@ public class Log : MonoBehaviour
 		List<string> lines = new List<string>();
 		foreach (int id in datas.Keys.Cast<int>().OrderBy(k => k))
 		{
-			Hashtable list = (Hashtable) datas[id];
-			foreach (int second in list.Keys.Cast<int>().OrderBy(k => k))
+			Hashtable scores = (Hashtable) datas[id];
+			foreach (int second in scores.Keys.Cast<int>().OrderBy(k => k))
 			{
-				lines.Add(id + ";" + second + ";" + list[second]);
+				lines.Add(id + ";" + second + ";" + scores[second]);
 			}
 		}
 		File.WriteAllLines(Application.persistentDataPath + "/scoreLog.csv", lines);
