@@ -613,8 +613,8 @@ public class Player : MonoBehaviour
                         circleTile.transform.rotation = Quaternion.Euler(0, 0, 90);
                     }
                     Color darkColor = ColorManager.instance.GetDarkColor(color);
-                    Color tileColor2 = new Color(darkColor.r, darkColor.g, darkColor.b, 0.5f);
-                    renderer.color = tileColor2;
+                    Color turnColor = new Color(darkColor.r, darkColor.g, darkColor.b, 0.5f);
+                    renderer.color = turnColor;
                     isTurn = true;
                     if(avatar!=string.Empty){
                         renderer.sprite = AvatarController.instance.GetTailTurn(avatar);
@@ -861,8 +861,8 @@ public class Player : MonoBehaviour
 
                 SpriteRenderer sprite = tail.GetComponent<SpriteRenderer>();
                 Color darkColor = ColorManager.instance.GetDarkColor(color);
-                Color ColorDest1 = new Color(darkColor.r, darkColor.g, darkColor.b, 0.7f);
-                sprite.color = ColorDest1;
+                Color burnColor = new Color(darkColor.r, darkColor.g, darkColor.b, 0.7f);
+                sprite.color = burnColor;
 
                 var destColor = new Color(sprite.color.r, sprite.color.g, sprite.color.b, 0.0f);
                 DOTween.To(() => sprite.color, pcolor => sprite.color = pcolor, destColor, 0.01f).OnComplete(() =>
