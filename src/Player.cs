@@ -756,9 +756,9 @@ public class Player : MonoBehaviour
                 AdaptCamera();
             }
             GameManager.instance.UpdateScore();
+            // A burning trail is left to its burn, which ends in Die.
+            cleanTail();
         }
-        // A burning trail is left to its burn, which ends in Die.
-        if (!isAlreadyBurning) cleanTail();
     }
     void AdaptCamera(){
         float increaseFactor = 0.01f;
